@@ -1,0 +1,161 @@
+using System;
+using Xamarin.Forms;
+
+namespace Mellavio.TM
+{
+    public partial class ToolsPage : ContentPage
+    {
+        private sealed partial class cd
+        {
+            /// <summary>
+            /// Builds one list entry's view; every label and button binds by property name, so the
+            /// item's binding context must expose these names or the field stays blank.
+            /// </summary>
+            internal object LoadDataTemplate()
+            {
+                StackLayout stack = new StackLayout
+                {
+                    Padding = new Thickness(10.0),
+                    Orientation = StackOrientation.Vertical,
+                    BackgroundColor = Color.White
+                };
+
+                Grid con = new Grid
+                {
+                    RowSpacing = 5.0,
+                    ColumnSpacing = 16.0
+                };
+                // Seven auto-height rows: tool number, description, location, status, maintenance
+                // due, maintenance interval, then the button row at index 6.
+                for (int i = 0; i < 7; i++)
+                {
+                    con.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
+                }
+                // Two equal star columns (5:5) give each side half the width, so captions and
+                // values line up across entries.
+                con.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(5, GridUnitType.Star) });
+                con.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(5, GridUnitType.Star) });
+
+                Label label1 = new Label();
+                label1.SetBinding(Label.TextProperty, "ToolId");
+                label1.Style = FindStyle("ListLegend");
+                AddToGrid(con, label1, 0, 0, 2);
+
+                Label label2 = new Label();
+                label2.SetBinding(Label.TextProperty, "Description");
+                label2.Style = FindStyle("ListLabelBlack");
+                AddToGrid(con, label2, 1, 0, 2);
+
+                Label label3 = new Label { Text = "Location" };
+                label3.Style = FindStyle("ListLabel");
+                AddToGrid(con, label3, 2, 0, 1);
+
+                Label label4 = new Label();
+                label4.SetBinding(Label.TextProperty, "Location");
+                label4.Style = FindStyle("ListLabelBlack");
+                AddToGrid(con, label4, 2, 1, 1);
+
+                Label label5 = new Label { Text = "Status" };
+                label5.Style = FindStyle("ListLabel");
+                AddToGrid(con, label5, 3, 0, 1);
+
+                Label label6 = new Label();
+                label6.SetBinding(Label.TextProperty, "PrintedStatus");
+                label6.Style = FindStyle("ListLabelBlack");
+                AddToGrid(con, label6, 3, 1, 1);
+
+                Label label7 = new Label { Text = "Next Maintenance Due" };
+                label7.Style = FindStyle("ListLabel");
+                AddToGrid(con, label7, 4, 0, 1);
+
+                Label label8 = new Label();
+                // The date format applies only when the bound value is a DateTime; any other type
+                // is shown through its own string conversion.
+                label8.SetBinding(Label.TextProperty, new Binding("PrintedMaintDue", stringFormat: "{0:MM/dd/yyyy}"));
+                label8.Style = FindStyle("ListLabelBlack");
+                AddToGrid(con, label8, 4, 1, 1);
+
+                Label label9 = new Label { Text = "Maintenance Interval" };
+                label9.Style = FindStyle("ListLabel");
+                AddToGrid(con, label9, 5, 0, 1);
+
+                Label label10 = new Label();
+                label10.SetBinding(Label.TextProperty, "PrintedMaintInterval");
+                label10.Style = FindStyle("ListLabelBlack");
+                AddToGrid(con, label10, 5, 1, 1);
+
+                Grid buttonGrid = new Grid
+                {
+                    ColumnSpacing = 16.0
+                };
+                buttonGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(5, GridUnitType.Star) });
+                buttonGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(5, GridUnitType.Star) });
+                buttonGrid.RowDefinitions.Add(new RowDefinition { Height = new GridLength(44) });
+
+                Button editButton = new Button
+                {
+                    HorizontalOptions = LayoutOptions.FillAndExpand
+                };
+                editButton.SetBinding(Button.TextProperty, "EditText");
+                // Handlers are wired to the page, not the item, so they must find the tool through
+                // the sender's binding context.
+                editButton.Clicked += new EventHandler(root.OnEditButton);
+                Grid.SetColumn(editButton, 0);
+                buttonGrid.Children.Add(editButton);
+
+                Button checkoutButton = new Button
+                {
+                    Text = "Check Out",
+                    HorizontalOptions = LayoutOptions.FillAndExpand
+                };
+                checkoutButton.Clicked += new EventHandler(root.OnCheckOutButton);
+                Grid.SetColumn(checkoutButton, 1);
+                // Check-out stays disabled unless the item reports it can be checked in or out.
+                checkoutButton.SetBinding(VisualElement.IsEnabledProperty, "CanCheckInOut");
+                buttonGrid.Children.Add(checkoutButton);
+
+                AddToGrid(con, buttonGrid, 6, 0, 2);
+
+                stack.Children.Add(con);
+
+                BoxView boxView = new BoxView
+                {
+                    HeightRequest = 1.0,
+                    BackgroundColor = new Color(0.9019607901573181, 0.9019607901573181, 0.9019607901573181, 1.0)
+                };
+                stack.Children.Add(boxView);
+
+                return stack;
+            }
+
+            /// <summary>
+            /// A span is set only above 1 because 1 is already the default.
+            /// </summary>
+            private static void AddToGrid(Grid grid, View view, int row, int column, int columnSpan)
+            {
+                Grid.SetRow(view, row);
+                Grid.SetColumn(view, column);
+                if (columnSpan > 1)
+                {
+                    Grid.SetColumnSpan(view, columnSpan);
+                }
+                grid.Children.Add(view);
+            }
+
+            /// <summary>
+            /// Page resources are checked first so a page-level style overrides the
+            /// application-wide one with the same key.
+            /// </summary>
+            private Style FindStyle(string key)
+            {
+                if (root.Resources != null && root.Resources.TryGetValue(key, out object value))
+                {
+                    return (Style)value;
+                }
+                // The indexer throws when the key is absent from application resources too, and
+                // the cast throws if the entry is not a Style.
+                return (Style)Application.Current.Resources[key];
+            }
+        }
+    }
+}

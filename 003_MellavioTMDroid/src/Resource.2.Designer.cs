@@ -1,0 +1,13 @@
+namespace Mellavio.TM.Droid {
+    public partial class Resource {
+        public partial class Style {
+            static Style()
+            {
+                global::Android.Runtime.ResourceIdManager.UpdateIdValues();
+            }
+            private Style()
+            {
+            }
+        }
+    }
+}

@@ -1,0 +1,17 @@
+#pragma warning disable 1591
+
+namespace Mellavio.TM.Droid
+{
+	/// <summary>
+	/// Wrapper class for all application resources.
+	/// </summary>
+	[global::System.CodeDom.Compiler.GeneratedCodeAttribute("Xamarin.Android.Build.Tasks", "13.2.1.111")]
+	public partial class Resource
+	{
+		static Resource()
+		{
+			global::Android.Runtime.ResourceIdManager.UpdateIdValues();
+		}
+	}
+}
+#pragma warning restore 1591
