@@ -9,7 +9,6 @@ using Xamarin.Forms.Xaml;
 
 namespace Mellavio.Core.Pages
 {
-    [XamlFilePath("Pages/ScanPage.xaml")]
     public partial class ScanPage : ContentPage
     {
         private readonly string tag;

@@ -1,4 +1,3 @@
-using Mellavio.TM.Services;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

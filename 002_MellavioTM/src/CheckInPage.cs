@@ -7,7 +7,6 @@ using Mellavio.Views;
 
 namespace Mellavio.TM
 {
-	[XamlFilePath("ContentPages/CheckInPage/CheckInPage.xaml")]
 	public partial class CheckInPage : ContentPage
 	{
 		CheckInPageController controller;

@@ -87,6 +87,7 @@ namespace Mellavio.TM
     {
         Processing,
         Completed,
-        CompletedWithErrors
+        CompletedWithErrors,
+        NotCompleted
     }
 }

@@ -2,6 +2,7 @@ namespace Mellavio.TM
 {
     using System;
     using Xamarin.Forms;
+    using Xamarin.Forms.Xaml;
     
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class LoginPage : ContentPage

@@ -10,6 +10,17 @@ namespace Mellavio.TM
 {
 	public class ReceiveToolsPageController : BasePageController
 	{
+		/// <summary>
+		/// The property names, as PropertyChanged reports them.
+		/// </summary>
+		private static class FT
+		{
+			public const string Title = nameof(Title);
+			public const string Filter = nameof(Filter);
+			public const string Data = nameof(Data);
+			public const string RawData = nameof(RawData);
+		}
+
 		private string _title;
 		private string _filter;
 		private List<ToolModel> _data;
@@ -50,7 +61,7 @@ namespace Mellavio.TM
 		{
 			AppHud.Show();
 			var currentUser = AppContext.Current.Account.UserName;
-			await ToolController.CheckOut(tool, currentUser, null, "O");
+			await ToolController.CheckOut(tool, currentUser, null, "O", null);
 			await LoadData();
 			AppHud.Toast("Tool Accepted");
 			AppHud.Dismiss();

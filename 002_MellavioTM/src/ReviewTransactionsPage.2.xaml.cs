@@ -8,6 +8,8 @@ namespace Mellavio.TM
     {
         private sealed partial class bk
         {
+            internal ReviewTransactionsPage root;
+
             /// <summary>
             /// Builds one list cell: a two-column grid of caption/value pairs plus a bottom
             /// separator. Bindings are relative to the cell's item, so the item must expose
@@ -84,13 +86,13 @@ namespace Mellavio.TM
                 // Tool ID uses the legend style instead of the black value style, unlike the other
                 // fields.
                 AddField(grid, 1, "Tool ID", "Tool.ToolId", "ListLegend");
-                AddField(grid, 2, "Serial No", "Tool.SerialNumber", "ListLabelBlack");
+                AddField(grid, 2, "Serial No", "Tool.Serial", "ListLabelBlack");
                 AddField(grid, 3, "Location", "Tool.Location", "ListLabelBlack");
                 AddField(grid, 4, "Description", "Tool.Description", "ListLabelBlack");
                 AddField(grid, 5, "Status", "Tool.PrintedStatus", "ListLabelBlack");
                 AddField(grid, 6, "Date Out", "Tool.PrintedCheckOutDate", "ListLabelBlack");
                 AddField(grid, 7, "Date Due", "Tool.PrintedDueDate", "ListLabelBlack");
-                AddField(grid, 8, "Out To", "Tool.CheckOutTo", "ListLabelBlack");
+                AddField(grid, 8, "Out To", "Tool.OutTo", "ListLabelBlack");
                 AddField(grid, 9, "Job", "Tool.JobName", "ListLabelBlack");
                 AddField(grid, 10, "Maintenance Due", "Tool.PrintedMaintDue", "ListLabelBlack");
                 AddField(grid, 11, "Maintenance Interval", "Tool.PrintedMaintInterval", "ListLabelBlack");

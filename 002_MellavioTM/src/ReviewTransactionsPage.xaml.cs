@@ -1,5 +1,6 @@
 using System;
 using Xamarin.Forms;
+using Xamarin.Forms.Internals;
 using Xamarin.Forms.Xaml;
 
 namespace Mellavio.TM
@@ -11,6 +12,9 @@ namespace Mellavio.TM
         public ReviewTransactionsPage()
         {
             this.InitializeComponent();
+            var phoneTemplate = new DataTemplate();
+            ((IDataTemplate)phoneTemplate).LoadTemplate = new bk { root = this }.LoadDataTemplate;
+            ((ReviewTransactionsDataTemplateSelector)this.Resources["myTemplateSelector"]).PhoneTemplate = phoneTemplate;
             controller = new ReviewTransactionsPageController();
             this.BindingContext = controller;
         }

@@ -1,5 +1,3 @@
-using Mellavio.Services;
-using Mellavio.ViewModels;
 using Mellavio.Views;
 using Xamarin.Essentials;
 using Xamarin.Forms;
@@ -10,7 +8,7 @@ namespace Mellavio.TM
 	[XamlFilePath("ContentPages/ToolsPage/ToolsPage.xaml")]
 	public partial class ToolsPage : ContentPage
 	{
-		private sealed partial class ToolTemplate
+		private sealed partial class MaintenanceItemPhoneTemplate
 		{
 			/// <summary>
 			/// Builds one tool card. Every binding is by property name on the item's binding
@@ -139,7 +137,7 @@ namespace Mellavio.TM
 				Grid.SetColumn(checkInButton, 1);
 				// Binding IsEnabled means the view model alone decides when check-in is allowed. A
 				// disabled button does not raise Clicked.
-				checkInButton.SetBinding(VisualElement.IsEnabledProperty, "CanCheckIn");
+				checkInButton.SetBinding(VisualElement.IsEnabledProperty, "CanCheckInOut");
 				buttonGrid.Children.Add(checkInButton);
 
 				grid.Children.Add(buttonGrid);

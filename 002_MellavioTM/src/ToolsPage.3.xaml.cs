@@ -1,4 +1,3 @@
-using Mellavio.ViewModels;
 using Mellavio.Views;
 using Xamarin.Forms;
 

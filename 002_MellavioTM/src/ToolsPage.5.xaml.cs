@@ -5,7 +5,7 @@ namespace Mellavio.TM
 {
     public partial class ToolsPage : ContentPage
     {
-        private sealed partial class cd
+        private sealed partial class CheckInItemPhoneTemplate
         {
             /// <summary>
             /// Builds one list entry's view; every label and button binds by property name, so the

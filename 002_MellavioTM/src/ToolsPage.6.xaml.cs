@@ -5,7 +5,7 @@ namespace Mellavio.TM
 {
     public partial class ToolsPage : ContentPage
     {
-        private sealed partial class ce
+        private sealed partial class CheckOutItemTemplate
         {
             /// <summary>
             /// Builds the view for one tools-list entry: a details grid with the edit and check-in

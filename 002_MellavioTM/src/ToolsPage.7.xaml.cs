@@ -4,7 +4,7 @@ namespace Mellavio.TM
 {
     public partial class ToolsPage
     {
-        private sealed partial class cf
+        private sealed partial class CheckOutItemPhoneTemplate
         {
             /// <summary>
             /// Builds one list cell: an 11-row, two-column grid of tool details plus a button row,

@@ -68,7 +68,7 @@ namespace Mellavio.TM {
 				Text = " Check In "
 			};
 			checkInButton.Clicked += OnCheckInButton;
-			checkInButton.SetBinding(VisualElement.IsEnabledProperty, "CanCheckIn");
+			checkInButton.SetBinding(VisualElement.IsEnabledProperty, "CanCheckInOut");
 
 			var buttons = new StackLayout {
 				Orientation = StackOrientation.Vertical,
@@ -102,17 +102,6 @@ namespace Mellavio.TM {
 			var label = new Label { Style = FindStyle("ListLabel"), TextColor = Color.Black };
 			label.SetBinding(Label.TextProperty, path, stringFormat: stringFormat);
 			return label;
-		}
-
-		/// <summary>
-		/// Looks in the page's own resources first, then falls back to the application-wide
-		/// dictionary. A key missing from both makes the indexer throw, and a resource that is not
-		/// a Style fails the cast.
-		/// </summary>
-		Style FindStyle(string key) {
-			if (Resources.TryGetValue(key, out var value))
-				return (Style)value;
-			return (Style)Application.Current.Resources[key];
 		}
 	}
 }
