@@ -46,12 +46,14 @@ namespace Mellavio.TM
 			{
 				// Only Production and Development map to a URL. Any other stored value throws
 				// here, and so does every URL built from it.
+				// MELLAVIO_PROD_URL and MELLAVIO_DEV_URL, when set, replace the two base URLs, so that
+				// the app can reach the tool server stand-in on this machine.
 				if(TargetServer == TargetServer.Production)
 				{
-					return BaseURLProd;
+					return Environment.GetEnvironmentVariable("MELLAVIO_PROD_URL") ?? BaseURLProd;
 				} else if (TargetServer == TargetServer.Development)
                 {
-					return BaseURLDev;
+					return Environment.GetEnvironmentVariable("MELLAVIO_DEV_URL") ?? BaseURLDev;
 				} else
                 {
 					throw new NotImplementedException();
