@@ -100,10 +100,12 @@ namespace Mellavio.Phone
                     return;
                 case Button button:
                     string caption = !string.IsNullOrWhiteSpace(button.Text) ? button.Text.Trim() : $"<{(button.ImageSource as FileImageSource)?.File}>";
-                    sb.AppendLine($"{indent}[{Number(button)}] button {caption}{(button.IsEnabled ? "" : " (disabled)")}");
+                    string colour = button.BackgroundColor == C.Colors.Error ? " (error colour)" : "";
+                    sb.AppendLine($"{indent}[{Number(button)}] button {caption}{colour}{(button.IsEnabled ? "" : " (disabled)")}");
                     return;
                 case Entry entry:
-                    sb.AppendLine($"{indent}[{Number(entry)}] entry {Value(entry.Text, entry.Placeholder)}{(entry.IsEnabled ? "" : " (disabled)")}");
+                    string shown = entry.IsPassword && !string.IsNullOrEmpty(entry.Text) ? new string('*', entry.Text.Length) : entry.Text;
+                    sb.AppendLine($"{indent}[{Number(entry)}] entry {Value(shown, entry.Placeholder)}{(entry.IsEnabled ? "" : " (disabled)")}");
                     return;
                 case Editor editor:
                     sb.AppendLine($"{indent}[{Number(editor)}] editor {Value(editor.Text, editor.Placeholder)}{(editor.IsEnabled ? "" : " (disabled)")}");
