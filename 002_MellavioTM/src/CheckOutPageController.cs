@@ -21,7 +21,13 @@ namespace Mellavio.TM
         public string DateOut { get; private set; }
         public DateTime? DueDate { get; set; }
         public Job Job { get; set; }
-        public string OutTo { get; set; }
+        private string outTo;
+        public string OutTo
+        {
+            // Notifies, so that a name chosen on the associate page shows in the entry.
+            get { return outTo; }
+            set { SetProperty(ref outTo, value); }
+        }
 
         private bool isJobsEnabled;
         public bool IsJobsEnabled
@@ -119,6 +125,10 @@ namespace Mellavio.TM
                 // drops because its InternalId is not positive.
                 Job = new Job();
                 Jobs.Insert(0, Job);
+                // On the first check-out after sign-in the jobs come from the server after the
+                // page has bound, so the picker is told of them.
+                NotifyPropertyChanged(nameof(Jobs));
+                NotifyPropertyChanged(nameof(Job));
             }
             catch (Exception e)
             {

@@ -209,8 +209,8 @@ namespace Mellavio.TM
                     // The recipient is cast back rather than captured, so the weak registration
                     // does not hold this controller alive through a closure.
                     var viewModel = (MainMenuPageController)r;
+                    // ScanPage_Scanned closes the scanner itself on every branch.
                     viewModel.ScanPage_Scanned(m);
-                    viewModel.Page.Navigation.PopAsync();
                 }
             });
         }

@@ -116,47 +116,37 @@ namespace Mellavio.Phone
                 foreach (var child in navigation.Pages)
                     Enable(child);
                 var controller = (INavigationPageController)navigation;
-                controller.PushRequested += (s, e) =>
+                Page shown = null;
+                // After any change of the stack, once the change is done: the page that was on
+                // top disappears and the one now on top appears.
+                void Settle() => Ui.Post(_ =>
                 {
-                    navigation.CurrentPage?.SendDisappearing();
-                    Enable(e.Page);
-                    AppearAfterwards(navigation);
-                };
-                controller.PopRequested += (s, e) =>
-                {
-                    e.Page.SendDisappearing();
-                    AppearAfterwards(navigation);
-                };
-                controller.PopToRootRequested += (s, e) =>
-                {
-                    navigation.CurrentPage?.SendDisappearing();
-                    AppearAfterwards(navigation);
-                };
+                    var top = navigation.CurrentPage;
+                    if (Application.Current?.MainPage != navigation || top == shown)
+                        return;
+                    shown?.SendDisappearing();
+                    shown = top;
+                    top?.SendAppearing();
+                }, null);
+                controller.PushRequested += (s, e) => { Enable(e.Page); Settle(); };
                 controller.InsertPageBeforeRequested += (s, e) => Enable(e.Page);
-                controller.RemovePageRequested += (s, e) =>
+                controller.PopRequested += (s, e) => Settle();
+                controller.PopToRootRequested += (s, e) => Settle();
+                controller.RemovePageRequested += (s, e) => Settle();
+                Ui.Post(_ =>
                 {
-                    if (e.Page == navigation.CurrentPage)
-                    {
-                        e.Page.SendDisappearing();
-                        AppearAfterwards(navigation);
-                    }
-                };
+                    if (Application.Current?.MainPage != navigation)
+                        return;
+                    shown = navigation.CurrentPage;
+                    navigation.SendAppearing();
+                }, null);
+                return;
             }
             // Sent once the page is in place, as the platform does after laying it out.
             Ui.Post(_ =>
             {
                 if (Application.Current?.MainPage == page)
                     page.SendAppearing();
-            }, null);
-        }
-
-        // The stack changes after the request event; the page then on top appears.
-        private void AppearAfterwards(NavigationPage navigation)
-        {
-            Ui.Post(_ =>
-            {
-                if (Application.Current?.MainPage == navigation)
-                    navigation.CurrentPage?.SendAppearing();
             }, null);
         }
 

@@ -39,7 +39,11 @@ namespace Mellavio.Phone
         {
             var deadline = DateTime.UtcNow.AddSeconds(60);
             int quiet = 0;
-            while (quiet < 3 && DateTime.UtcNow < deadline)
+            // A camera that looks at something delivers frames on its own timer: a few frames'
+            // time is let pass so that what they show is on screen.
+            bool camera = BarcodeScanner.Mobile.Camera.Image != null && platform.CurrentPage is Mellavio.Core.Pages.ScanPage;
+            int needed = camera ? (int)(4 * BarcodeScanner.Mobile.CameraView.FrameInterval.TotalMilliseconds / 20) : 3;
+            while (quiet < needed && DateTime.UtcNow < deadline)
             {
                 bool settled = platform.Ui.IsIdle || (platform.Ui.IsQueueEmpty && platform.Alerts.Count > 0);
                 quiet = settled ? quiet + 1 : 0;
@@ -187,7 +191,8 @@ namespace Mellavio.Phone
                     Xamarin.Essentials.Permissions.Camera.CurrentStatus = parts[1] == "deny" ? Xamarin.Essentials.PermissionStatus.Denied : Xamarin.Essentials.PermissionStatus.Granted;
                     return true;
                 case "camera":
-                    Camera.LookAt(parts[1] == "none" ? null : string.Join(" ", parts.Skip(1)));
+                    var words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries).Skip(1).ToList();
+                    Camera.LookAt(words[0] == "none" ? null : words[0] == "label" ? Camera.MakeLabels(words.Skip(1)) : string.Join(" ", words));
                     return true;
                 case "answer":
                     string choice = line.Trim().Substring("answer".Length).Trim();
