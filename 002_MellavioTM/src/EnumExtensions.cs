@@ -24,7 +24,8 @@ namespace Mellavio.TM
             "Maintenance Past Due",
             "Tools Out For Maintenance",
             "Tools With Maintenance Schedules",
-            "Out of Service"
+            "Out of Service",
+            "Receive Tools"
         };
 
         public static string GetValue(this RentalTerms term)

@@ -48,6 +48,11 @@ namespace Mellavio.TM
 			get => _rawData;
 			set => SetProperty(ref _rawData, value, FT.RawData);
 		}
+		public ReceiveToolsPageController()
+		{
+			Title = ToolCategory.ReceiveTools.GetPrintedValue();
+		}
+
 		public override async void OnAppearing()
 		{
 			base.OnAppearing();
