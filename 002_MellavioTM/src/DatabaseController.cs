@@ -393,7 +393,9 @@ namespace Mellavio.TM
                     }
                     else
                     {
-                        // Update Tool
+                        // Update Tool; the stored copy has no DbId (it is not serialized), so the
+                        // row's own key is put back.
+                        oldTool.DbId = tool.DbId;
                         await db.UpdateAsync(oldTool);
                     }
                 }

@@ -91,10 +91,10 @@ namespace Mellavio.TM
                 AddField(grid, 4, "Description", "Tool.Description", "ListLabelBlack");
                 AddField(grid, 5, "Status", "Tool.PrintedStatus", "ListLabelBlack");
                 AddField(grid, 6, "Date Out", "Tool.PrintedCheckOutDate", "ListLabelBlack");
-                AddField(grid, 7, "Date Due", "Tool.PrintedDueDate", "ListLabelBlack");
+                AddField(grid, 7, "Date Due", "Tool.PrintedDueDate", "ListLabelBlack", "{0:MM/dd/yyyy}");
                 AddField(grid, 8, "Out To", "Tool.OutTo", "ListLabelBlack");
                 AddField(grid, 9, "Job", "Tool.JobName", "ListLabelBlack");
-                AddField(grid, 10, "Maintenance Due", "Tool.PrintedMaintDue", "ListLabelBlack");
+                AddField(grid, 10, "Maintenance Due", "Tool.PrintedMaintDue", "ListLabelBlack", "{0:MM/dd/yyyy}");
                 AddField(grid, 11, "Maintenance Interval", "Tool.PrintedMaintInterval", "ListLabelBlack");
 
                 layout.Children.Add(grid);
@@ -113,7 +113,7 @@ namespace Mellavio.TM
             /// <summary>
             /// Puts the caption in column 0 and a label bound to path in column 1 of the given row.
             /// </summary>
-            private void AddField(Grid grid, int row, string caption, string path, string valueStyleKey)
+            private void AddField(Grid grid, int row, string caption, string path, string valueStyleKey, string stringFormat = null)
             {
                 var captionLabel = new Label
                 {
@@ -126,7 +126,7 @@ namespace Mellavio.TM
                 {
                     Style = FindStyle(valueStyleKey)
                 };
-                valueLabel.SetBinding(Label.TextProperty, path);
+                valueLabel.SetBinding(Label.TextProperty, path, stringFormat: stringFormat);
                 grid.Children.Add(valueLabel, 1, row);
             }
 

@@ -70,9 +70,17 @@ namespace Mellavio.TM
                 }
 
                 var response = await ToolsDataAccess.BatchTransactions(transactionCopies);
-                // The error list returned by the polling step is not kept here, so a timeout or
-                // server errors still lead on to clearing the table.
-                await ServerCompletedProcessing(response.ID1, response.ID2);
+                // A timeout or server errors are stored as sync errors for the Errors page, and
+                // the table is still cleared below.
+                var errors = await ServerCompletedProcessing(response.ID1, response.ID2);
+                var config = AppContext.Current.Account.ToolManagement.CustomerConfig;
+                await DatabaseController.AddTransactionErrors(errors.Select(e => new TransactionResponse
+                {
+                    AddressNumber = config.AddressNumber,
+                    ShipTo = config.ShipTo,
+                    ErrorCode = "1",
+                    ErrorMessage = e.Message,
+                }).ToArray());
             }
 
             // The local queue is cleared after every sync attempt that returns normally; if the
