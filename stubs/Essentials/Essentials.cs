@@ -140,12 +140,8 @@ namespace Xamarin.Essentials
 
     public static class Browser
     {
-        /// <summary>The last address opened, for the phone stand-in's screen.</summary>
-        public static string LastOpened { get; private set; }
-
         public static Task OpenAsync(string uri)
         {
-            LastOpened = uri;
             Console.WriteLine("[browser] opens " + uri);
             return Task.CompletedTask;
         }

@@ -72,10 +72,6 @@ namespace Mellavio.Phone
                     sb.AppendLine("* " + e);
                 platform.Events.Clear();
             }
-            if (Xamarin.Essentials.Browser.LastOpened != null)
-            {
-                sb.AppendLine("* browser opened " + Xamarin.Essentials.Browser.LastOpened);
-            }
             return sb.ToString();
         }
 

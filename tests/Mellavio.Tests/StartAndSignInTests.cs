@@ -15,6 +15,8 @@ namespace Mellavio.Tests
             var first = new PhoneRun(server, data, "type 1 manager", "type 2 manager1", "tap 3");
             Assert.Contains("---- LoginPage ----", first.Screens[0]);
             Assert.Contains("---- MainMenuPage ----", first.Last);
+            Assert.Equal(9, ScanTests.Stored<Mellavio.TM.ToolModel>(data).Count);
+            Assert.Equal(3, ScanTests.Stored<Mellavio.TM.AssociateByOutTo>(data).Count);
 
             var again = new PhoneRun(server, data);
             Assert.Contains("---- MainMenuPage ----", again.Screens[0]);
@@ -99,7 +101,7 @@ namespace Mellavio.Tests
 
             Assert.Contains("v.1.0 (11)", run.Screens[3]);
             Assert.Contains("[11] tap\n    Update available. Click here to update.", run.Screens[3]);
-            Assert.Contains("* browser opened https://play.store.test/tms", run.Last);
+            Assert.Contains("[browser] opens https://play.store.test/tms", run.Last);
         }
     }
 }
