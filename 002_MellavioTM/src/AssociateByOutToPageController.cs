@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using Mellavio.TM.Controllers;
+using Microsoft.AppCenter.Crashes;
 
 namespace Mellavio.TM
 {
@@ -46,7 +47,16 @@ namespace Mellavio.TM
 
         private async Task Init()
         {
-            Names = await AssociateByOutToController.GetAssociateByOutToList();
+            try
+            {
+                Names = await AssociateByOutToController.GetAssociateByOutToList();
+            }
+            catch (Exception ex)
+            {
+                // Nothing awaits Init, so a failed load is reported here.
+                Crashes.TrackError(ex);
+                AppHud.Toast(ex.Message);
+            }
         }
 
 

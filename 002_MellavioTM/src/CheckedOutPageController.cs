@@ -1,4 +1,5 @@
 using System;
+using Microsoft.AppCenter.Crashes;
 
 namespace Mellavio.TM
 {
@@ -37,13 +38,21 @@ namespace Mellavio.TM
 		/// </summary>
 		private async void Update()
 		{
-			var lateTools = await ToolController.GetToolList(ToolCategory.CheckedOutLate);
+			try
+			{
+				var lateTools = await ToolController.GetToolList(ToolCategory.CheckedOutLate);
 
-			LateText = $"Tools Late ({lateTools.Count})";
+				LateText = $"Tools Late ({lateTools.Count})";
 
-			var outTools = await ToolController.GetToolList(ToolCategory.CheckedOut);
+				var outTools = await ToolController.GetToolList(ToolCategory.CheckedOut);
 
-			OutText = $"Tools Out ({outTools.Count})";
+				OutText = $"Tools Out ({outTools.Count})";
+			}
+			catch (Exception ex)
+			{
+				Crashes.TrackError(ex);
+				AppHud.Toast(ex.Message);
+			}
 		}
 
 		#endregion

@@ -346,6 +346,9 @@ namespace Mellavio.TM
 			OutOfServiceReason = OutOfServiceStatus.GetItem(tool.OutOfServiceReason);
 
 			Notes = tool.Notes;
+
+			// Filling the fields above is not an edit.
+			IsEdited = false;
 		}
 
 		protected override void WhenPropertyChanged(object sender, PropertyChangedEventArgs e)
@@ -354,9 +357,24 @@ namespace Mellavio.TM
 
 			switch (e.PropertyName)
 			{
+				// A change to any field that the page edits marks the tool as edited, so Back asks
+				// before the changes are dropped.
+				case nameof(ToolId):
+				case nameof(SerialNumber):
+				case nameof(Location):
+				case nameof(Description):
+				case nameof(DueDate):
+				case nameof(MaintenanceDue):
+				case nameof(DateInService):
+				case nameof(DateOutOfService):
+				case nameof(OutOfServiceReason):
+				case nameof(Notes):
+					IsEdited = true;
+					break;
 				// MaintenanceInterval is only ever set from here, so the text and the saved number
 				// stay in step; empty or whitespace text means zero.
 				case nameof(MaintenanceIntervalString):
+					IsEdited = true;
 					if (string.IsNullOrWhiteSpace(MaintenanceIntervalString))
 					{
 						MaintenanceInterval = 0;
@@ -396,11 +414,20 @@ namespace Mellavio.TM
 
 		public async void Delete(ContentPage page)
 		{
-			// The page is popped only after DeleteTool completes; if it throws, the page stays
-			// open.
+			// The page is popped only after DeleteTool completes; if it throws, the error is shown
+			// and the page stays open.
 			if (await page.DisplayAlert("Delete", "Are you sure you want to delete this entry?", "Yes", "No"))
 			{
-				await ToolController.DeleteTool(tool);
+				try
+				{
+					await ToolController.DeleteTool(tool);
+				}
+				catch (Exception ex)
+				{
+					Crashes.TrackError(ex);
+					AppHud.Toast(ex.Message);
+					return;
+				}
 				await page.Navigation.PopAsync();
 			}
 		}

@@ -20,16 +20,19 @@ namespace Mellavio.TM
                 if (dbCreated is false)
                     throw new Exception("Error Creating Database");
 
-                jobs = await DatabaseController.GetAllJobs();
+                var list = await DatabaseController.GetAllJobs();
 
-                if (jobs is null || jobs.Count == 0)
+                if (list is null || list.Count == 0)
                 {
                     // An empty local table is taken as a first run, so the list is fetched and
                     // stored for offline use.
-                    jobs = await JobsDataAccess.GetList();
+                    list = await JobsDataAccess.GetList();
 
-                    await DatabaseController.AddJobs(jobs);
+                    await DatabaseController.AddJobs(list);
                 }
+
+                // Cached only once loaded, so a failed fetch is tried again on the next call.
+                jobs = list;
             }
 
             return jobs;

@@ -226,8 +226,17 @@ namespace Mellavio.TM
             this.versionSummary = await LoginDataAccess.GetVersionSummary();
 
             // The counters are refreshed before the usability check. When the app version is
-            // unusable, the user is still sent back to the root page afterwards.
-            await this.SetupButtons();
+            // unusable, the user is still sent back to the root page afterwards, even if the
+            // counters could not be loaded.
+            try
+            {
+                await this.SetupButtons();
+            }
+            catch (Exception e)
+            {
+                Crashes.TrackError(e);
+                AppHud.Toast(e.Message);
+            }
 
             if (!this.versionSummary.IsAppUsable())
             {

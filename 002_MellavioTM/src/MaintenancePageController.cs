@@ -1,4 +1,5 @@
 using System;
+using Microsoft.AppCenter.Crashes;
 
 namespace Mellavio.TM
 {
@@ -73,14 +74,22 @@ namespace Mellavio.TM
         /// </summary>
         async void Update()
         {
-            // Three sequential awaits, so each button caption updates as soon as its own count
-            // arrives, not after all three finish.
-            var pastDueList = await ToolController.GetToolList(ToolCategory.MaintenancePastDue);
-            PastDueText = $"Maintenance Past Due ({pastDueList.Count })";
-            var outList = await ToolController.GetToolList(ToolCategory.MaintenanceOut);
-            MaintenanceOutText = $"Tools Out ({outList.Count })";
-            var scheduleList = await ToolController.GetToolList(ToolCategory.MaintenanceSchedule);
-            MaintenanceScheduleText = $"Tools With Maintenance Schedules ({scheduleList.Count })";
+            try
+            {
+                // Three sequential awaits, so each button caption updates as soon as its own count
+                // arrives, not after all three finish.
+                var pastDueList = await ToolController.GetToolList(ToolCategory.MaintenancePastDue);
+                PastDueText = $"Maintenance Past Due ({pastDueList.Count })";
+                var outList = await ToolController.GetToolList(ToolCategory.MaintenanceOut);
+                MaintenanceOutText = $"Tools Out ({outList.Count })";
+                var scheduleList = await ToolController.GetToolList(ToolCategory.MaintenanceSchedule);
+                MaintenanceScheduleText = $"Tools With Maintenance Schedules ({scheduleList.Count })";
+            }
+            catch (Exception ex)
+            {
+                Crashes.TrackError(ex);
+                AppHud.Toast(ex.Message);
+            }
         }
 
         #endregion

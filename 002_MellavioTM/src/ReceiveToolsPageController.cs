@@ -1,9 +1,11 @@
+using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Threading.Tasks;
 using CommunityToolkit.Mvvm.Input;
 using CommunityToolkit.Mvvm.Messaging;
 using Mellavio.TM.Common;
+using Microsoft.AppCenter.Crashes;
 using Xamarin.Forms;
 
 namespace Mellavio.TM
@@ -56,7 +58,16 @@ namespace Mellavio.TM
 		public override async void OnAppearing()
 		{
 			base.OnAppearing();
-			await LoadData();
+			try
+			{
+				await LoadData();
+			}
+			catch (Exception ex)
+			{
+				AppHud.Dismiss();
+				Crashes.TrackError(ex);
+				AppHud.Toast(ex.Message);
+			}
 		}
 		/// <summary>
 		/// Checks the tool out to the signed-in user, then reloads so the list reflects the change

@@ -23,13 +23,16 @@ namespace Mellavio.TM
                 if (dbCreated is false)
                     throw new Exception("Error Creating Database");
 
-                _tools = await DatabaseController.GetAllTools();
+                var tools = await DatabaseController.GetAllTools();
 
-                if (_tools is null || _tools.Count == 0)
+                if (tools is null || tools.Count == 0)
                 {
-                    _tools = await ToolsDataAccess.GetList();
-                    await DatabaseController.AddTools(_tools);
+                    tools = await ToolsDataAccess.GetList();
+                    await DatabaseController.AddTools(tools);
                 }
+
+                // Cached only once loaded, so a failed fetch is tried again on the next call.
+                _tools = tools;
             }
 
             // Returns a new list either way, so callers can modify it without touching the cache.
@@ -54,8 +57,8 @@ namespace Mellavio.TM
             var user = AppContext.Current.Account.UserName;
             var tools = await GetToolList();
 
-            // Every category except OutOfService leaves out-of-service tools. In ReceiveTools the
-            // && binds first, so any locally modified tool appears whatever its owner or status.
+            // Every category except OutOfService leaves out-of-service tools. ReceiveTools lists the
+            // user's delivered or rejected tools, and keeps those the user has changed until a sync.
             return category switch
             {
                 ToolCategory.CheckedOut => tools
@@ -77,7 +80,7 @@ namespace Mellavio.TM
                     .Where(t => t.IsOutOfService)
                     .OrderBy(t => t.ToolId).ToList(),
                 ToolCategory.ReceiveTools => tools
-                    .Where(t => user.EqualsIgnoreCase(t.OutTo) && ("P".EqualsIgnoreCase(t.Status) || "R".EqualsIgnoreCase(t.Status)) || t.EditState != EditState.Unmodified)
+                    .Where(t => user.EqualsIgnoreCase(t.OutTo) && ("P".EqualsIgnoreCase(t.Status) || "R".EqualsIgnoreCase(t.Status) || t.EditState != EditState.Unmodified))
                     .OrderBy(t => t.ToolId).ToList(),
                 _ => tools
                     .FindAll(t => t.IsOutOfService is false)

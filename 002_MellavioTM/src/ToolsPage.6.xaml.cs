@@ -27,7 +27,7 @@ namespace Mellavio.TM
                 };
                 // Every row is sized to its content, so an entry with empty bound values collapses
                 // those rows rather than leaving fixed gaps.
-                for (int row = 0; row < 9; row++)
+                for (int row = 0; row < 10; row++)
                 {
                     detailsGrid.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
                 }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using Mellavio.TM.Common;
+using Microsoft.AppCenter.Crashes;
 
 namespace Mellavio.TM
 {
@@ -78,13 +79,23 @@ namespace Mellavio.TM
         }
 
         /// <summary>
-        /// async void because it overrides a void hook; an exception from LoadData is not observed
-        /// by the caller.
+        /// async void because it overrides a void hook; an exception from LoadData is reported
+        /// here, as the caller does not observe it.
         /// </summary>
         public override async void OnAppearing()
         {
             base.OnAppearing();
-            await LoadData();
+            try
+            {
+                await LoadData();
+            }
+            catch (Exception ex)
+            {
+                AppHud.Dismiss();
+                Crashes.TrackError(ex);
+                AppHud.Toast(ex.Message);
+                return;
+            }
             // Runs after the load completes so the current Filter is applied to fresh data rather
             // than the previous list.
             FilterData();
@@ -106,7 +117,7 @@ namespace Mellavio.TM
                 tool.CanEdit = isAdmin;
             }
 
-            // Skipped if GetToolList throws, leaving the HUD shown.
+            // Skipped if GetToolList throws; OnAppearing dismisses the HUD then.
             AppHud.Dismiss();
         }
 

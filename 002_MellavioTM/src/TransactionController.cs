@@ -71,7 +71,7 @@ namespace Mellavio.TM
 
                 var response = await ToolsDataAccess.BatchTransactions(transactionCopies);
                 // A timeout or server errors are stored as sync errors for the Errors page, and
-                // the table is still cleared below.
+                // the queue is kept for review and the next sync.
                 var errors = await ServerCompletedProcessing(response.ID1, response.ID2);
                 var config = AppContext.Current.Account.ToolManagement.CustomerConfig;
                 await DatabaseController.AddTransactionErrors(errors.Select(e => new TransactionResponse
@@ -81,10 +81,12 @@ namespace Mellavio.TM
                     ErrorCode = "1",
                     ErrorMessage = e.Message,
                 }).ToArray());
+                if (errors.Count > 0)
+                    return;
             }
 
-            // The local queue is cleared after every sync attempt that returns normally; if the
-            // upload or polling throws, this line is not reached and the queue stays.
+            // The local queue is cleared only after a sync that the server completed without
+            // errors; if the upload or polling throws, this line is not reached and the queue stays.
             await DatabaseController.ClearTransactionTable();
             await ToolController.RefreshDatabase();
         }

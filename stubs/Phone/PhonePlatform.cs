@@ -1,12 +1,13 @@
 // The phone stand-in's platform: what Xamarin.Forms' Android platform and the Android head do for
 // the app, and no more. Device.PlatformServices (the UI thread, timers, RuntimePlatform "Android"),
-// the system resources, the idiom, the head's IHud and IFileHelper, and for pages: appearing and
-// disappearing as they show and hide, and the platform enabled on each so that alerts reach the
-// screen.
+// the system resources, the idiom, the head's IHud and IFileHelper, the network that the network
+// switch cuts, and for pages: appearing and disappearing as they show and hide, and the platform
+// enabled on each so that alerts reach the screen.
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Net;
 using System.Net.Http;
 using System.Reflection;
 using System.Security.Cryptography;
@@ -55,6 +56,7 @@ namespace Mellavio.Phone
             RegisterResourcesLoader();
             DependencyService.RegisterSingleton<IHud>(new PhoneHud(platform));
             DependencyService.RegisterSingleton<IFileHelper>(new PhoneFileHelper());
+            HttpClient.DefaultProxy = new PhoneNetwork();
             MessagingCenter.Subscribe<Page, AlertArguments>(platform, Page.AlertSignalName, (page, alert) => platform.Alerts.Add(alert));
             return platform;
         }
@@ -283,6 +285,19 @@ namespace Mellavio.Phone
             lock (platform.Events)
                 platform.Events.Add(text);
         }
+    }
+
+    /// <summary>
+    /// The phone's network: while the network is switched off, every request goes to a closed
+    /// loopback port and fails as it would with no connection.
+    /// </summary>
+    internal sealed class PhoneNetwork : IWebProxy
+    {
+        public ICredentials Credentials { get; set; }
+
+        public Uri GetProxy(Uri destination) => new Uri("http://127.0.0.1:9/");
+
+        public bool IsBypassed(Uri host) => Xamarin.Essentials.Connectivity.NetworkAccess == Xamarin.Essentials.NetworkAccess.Internet;
     }
 
     /// <summary>The head's files: in the phone's data folder.</summary>

@@ -48,6 +48,20 @@ namespace Mellavio.Tests
         }
 
         [Fact]
+        public void JobsThatFailedToLoadAreFetchedOnTheNextCheckOut()
+        {
+            using var server = new ToolServerProcess();
+
+            var run = new PhoneRun(server, PhoneRun.NewDataDir(), SignIn.Concat(new[]
+            {
+                "camera label T100", "network off", "tap 2", "network on", "back", "tap 2"
+            }).ToArray());
+
+            Assert.Contains("* toast: Connection refused", run.Screens[6]);
+            Assert.Contains("choices: 1 NONE, 2 J-301 - Pier Repair, 3 J-302 - Warehouse Roof\n", run.Last);
+        }
+
+        [Fact]
         public void OutToChoicesFollowTheCustomerAndTheNetwork()
         {
             using var server = new ToolServerProcess(seed =>

@@ -95,12 +95,13 @@ namespace Mellavio.Tests
 
             Assert.Contains("---- ErrorPage ----", run.Screens[7]);
             Assert.Contains("Code\n    1\n    Details\n    Errors while synchronising. Please check your email.", run.Screens[7]);
-            Assert.Empty(ScanTests.Stored<ToolTransactionModel>(late));
+            Assert.Single(ScanTests.Stored<ToolTransactionModel>(late));
             Assert.Contains("ALERT Reset: Are you sure you want to reset error?", run.Screens[8]);
             Assert.Contains("list (0 rows)", run.Screens[9]);
             Assert.Contains("ALERT Reset All: Are you sure you want to reset all errors?", run.Screens[10]);
             Assert.Contains("---- MainMenuPage ----", run.Last);
             Assert.Contains("* toast: All errors were deleted", run.Last);
+            Assert.Contains("button Sync (1) (error colour)", run.Last);
 
             var logout = new PhoneRun(server, leaving, "tap 7", "tap 8", "type 3 Shelf", "tap 13", "back", "tap 1", "answer Yes", "answer Log Out");
             Assert.Contains("ALERT Sync Errors: Sync complete with errors. Do you want to log out?", logout.Screens[7]);

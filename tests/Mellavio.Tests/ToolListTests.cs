@@ -101,6 +101,41 @@ namespace Mellavio.Tests
         }
 
         [Fact]
+        public void BackAsksBeforeDroppingEditsAndASavedEditIsNoDelivery()
+        {
+            using var server = new ToolServerProcess();
+
+            var run = new PhoneRun(server, PhoneRun.NewDataDir(), SignIn("admin").Concat(new[]
+            {
+                "tap 7", "tap 8", "tap 1", "tap 8", "type 3 Truck 9", "tap 1", "answer Continue editing", "tap 13", "tap 1", "tap 4"
+            }).ToArray());
+
+            Assert.Contains("---- ToolsPage ----", run.Screens[6]);
+            Assert.Contains("ALERT Cancel: Are you sure you want to go back? Changes will be lost.", run.Screens[9]);
+            Assert.Contains("[3] entry 'Truck 9'", run.Screens[10]);
+            Assert.Contains("[4] button Receive Tools\n", run.Screens[12]);
+            Assert.Empty(Rows(run.Last));
+        }
+
+        [Fact]
+        public void AListThatCannotLoadSaysSo()
+        {
+            string data = PhoneRun.NewDataDir();
+            using (var server = new ToolServerProcess())
+            {
+                new PhoneRun(server, data, SignIn("worker"));
+            }
+
+            // A sync with the server gone empties the store; the list and the menu then fail to
+            // load their tools and say so.
+            var run = new PhoneRun(null, data, "tap 6", "answer Sync", "answer Ok", "tap 7", "back");
+
+            Assert.Contains("* progress dismissed\n* toast: Connection refused", run.Screens[4]);
+            Assert.Contains("* toast: Connection refused", run.Last);
+            Assert.DoesNotContain("[ui thread] unhandled", run.Errors);
+        }
+
+        [Fact]
         public void ReceiveToolsAcceptsAndRejectsDeliveredTools()
         {
             using var server = new ToolServerProcess();
