@@ -13,7 +13,7 @@ namespace Mellavio.TM
         {
             this.InitializeComponent();
             var phoneTemplate = new DataTemplate();
-            ((IDataTemplate)phoneTemplate).LoadTemplate = new bk { root = this }.LoadDataTemplate;
+            ((IDataTemplate)phoneTemplate).LoadTemplate = new PhoneTemplate { root = this }.LoadDataTemplate;
             ((ReviewTransactionsDataTemplateSelector)this.Resources["myTemplateSelector"]).PhoneTemplate = phoneTemplate;
             controller = new ReviewTransactionsPageController();
             this.BindingContext = controller;

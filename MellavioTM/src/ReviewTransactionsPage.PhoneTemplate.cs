@@ -6,7 +6,7 @@ namespace Mellavio.TM
 {
     public partial class ReviewTransactionsPage
     {
-        private sealed partial class bk
+        private sealed partial class PhoneTemplate
         {
             internal ReviewTransactionsPage root;
 
