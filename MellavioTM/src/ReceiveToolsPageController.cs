@@ -15,7 +15,7 @@ namespace Mellavio.TM
 		/// <summary>
 		/// The property names, as PropertyChanged reports them.
 		/// </summary>
-		private static class FT
+		private static class PropertyNames
 		{
 			public const string Title = nameof(Title);
 			public const string Filter = nameof(Filter);
@@ -30,25 +30,25 @@ namespace Mellavio.TM
 		public string Title
 		{
 			get => _title;
-			private set => SetProperty(ref _title, value, FT.Title);
+			private set => SetProperty(ref _title, value, PropertyNames.Title);
 		}
 
 		public string Filter
 		{
 			get => _filter;
-			set => SetProperty(ref _filter, value, FT.Filter);
+			set => SetProperty(ref _filter, value, PropertyNames.Filter);
 		}
 
 		public List<ToolModel> Data
 		{
 			get => _data;
-			private set => SetProperty(ref _data, value, FT.Data);
+			private set => SetProperty(ref _data, value, PropertyNames.Data);
 		}
 
 		private List<ToolModel> RawData
 		{
 			get => _rawData;
-			set => SetProperty(ref _rawData, value, FT.RawData);
+			set => SetProperty(ref _rawData, value, PropertyNames.RawData);
 		}
 		public ReceiveToolsPageController()
 		{
