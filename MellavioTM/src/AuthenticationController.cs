@@ -20,7 +20,7 @@ namespace Mellavio.TM
                 username = username[..^DEBUG_SUFFIX.Length];
             }
             // Set before Login so the request goes to the chosen server.
-            C.TargetServer = server;
+            Constants.TargetServer = server;
 
             var request = new AuthRequest
             {

@@ -340,7 +340,7 @@ namespace Mellavio.TM
         /// </summary>
         private static SQLiteAsyncConnection NewConnection()
         {
-            return new(FileHelper.Current.GetLocalFilePath(C.DB_FILE_NAME), true);
+            return new(FileHelper.Current.GetLocalFilePath(Constants.DB_FILE_NAME), true);
         }
 
         /// <summary>

@@ -26,7 +26,7 @@ public static class Extensions
 
     public static string ToMellavioString(this DateTime date)
     {
-        return date.ToString(C.MellavioDateFormat);
+        return date.ToString(Constants.MellavioDateFormat);
     }
 
     public static string TimeString(this DateTime date)
@@ -44,8 +44,8 @@ public static class Extensions
 
     public static DateTime StringToDate(this string dateString)
     {
-        // Throws FormatException unless the text matches C.MellavioDateFormat exactly.
-        return DateTime.ParseExact(dateString, C.MellavioDateFormat, System.Globalization.CultureInfo.InvariantCulture);
+        // Throws FormatException unless the text matches Constants.MellavioDateFormat exactly.
+        return DateTime.ParseExact(dateString, Constants.MellavioDateFormat, System.Globalization.CultureInfo.InvariantCulture);
     }
 
     public static bool EqualsIgnoreCase(this string text, string value)

@@ -66,7 +66,7 @@ namespace Mellavio.TM
         
         //  ========================================
 
-        public String Version => C.AppVersion;
+        public String Version => Constants.AppVersion;
         #endregion
 
         public override void OnAppearing()

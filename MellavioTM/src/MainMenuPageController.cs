@@ -19,19 +19,19 @@ namespace Mellavio.TM
         /// <summary>
         /// The colour and text defaults match the zero-count state that the Setup methods restore.
         /// </summary>
-        private Color checkedOutBackgroundColor = C.Colors.Primary;
+        private Color checkedOutBackgroundColor = Constants.Colors.Primary;
 
         private string checkedOutText = "Checked Out";
 
-        private Color maintenanceBackgroundColor = C.Colors.Primary;
+        private Color maintenanceBackgroundColor = Constants.Colors.Primary;
 
         private string maintenanceText = "Maintenance";
 
-        private Color serviceBackgroundColor = C.Colors.Primary;
+        private Color serviceBackgroundColor = Constants.Colors.Primary;
 
         private string serviceText = "Out of Service";
 
-        private Color syncBackgroundColor = C.Colors.Primary;
+        private Color syncBackgroundColor = Constants.Colors.Primary;
 
         private string syncText = "Sync";
 
@@ -187,7 +187,7 @@ namespace Mellavio.TM
         /// </summary>
         public bool IsReceiveToolsVisible => AppContext.Current.Account.DeliverReceiptProcess;
 
-        public string Version => C.AppVersion;
+        public string Version => Constants.AppVersion;
 
         private ContentPage Page { get; }
 
@@ -281,21 +281,21 @@ namespace Mellavio.TM
             var checkedOutTools = await ToolController.GetToolList(ToolCategory.CheckedOutLate);
             // Any late check-out turns the button to the error colour. Zero keeps the primary
             // colour and the plain label. For example, 3 late tools shows "Checked Out (3)".
-            this.CheckedOutBackgroundColor = Math.Max(checkedOutTools.Count, 0) == 0 ? C.Colors.Primary : C.Colors.Error;
+            this.CheckedOutBackgroundColor = Math.Max(checkedOutTools.Count, 0) == 0 ? Constants.Colors.Primary : Constants.Colors.Error;
             this.CheckedOutText = Math.Max(checkedOutTools.Count, 0) == 0 ? "Checked Out" : $"Checked Out ({checkedOutTools.Count})";
         }
 
         private async Task SetupMaintenance()
         {
             var maintenanceTools = await ToolController.GetToolList(ToolCategory.MaintenancePastDue);
-            this.MaintenanceBackgroundColor = Math.Max(maintenanceTools.Count, 0) == 0 ? C.Colors.Primary : C.Colors.Error;
+            this.MaintenanceBackgroundColor = Math.Max(maintenanceTools.Count, 0) == 0 ? Constants.Colors.Primary : Constants.Colors.Error;
             this.MaintenanceText = Math.Max(maintenanceTools.Count, 0) == 0 ? "Maintenance" : $"Maintenance ({maintenanceTools.Count})";
         }
 
         private async Task SetupOutOfService()
         {
             var outOfService = await ToolController.GetToolList(ToolCategory.OutOfService);
-            this.ServiceBackgroundColor = Math.Max(outOfService.Count, 0) == 0 ? C.Colors.Primary : C.Colors.Error;
+            this.ServiceBackgroundColor = Math.Max(outOfService.Count, 0) == 0 ? Constants.Colors.Primary : Constants.Colors.Error;
             this.ServiceText = Math.Max(outOfService.Count, 0) == 0 ? "Out of Service" : $"Out of Service ({outOfService.Count})";
         }
 
@@ -304,7 +304,7 @@ namespace Mellavio.TM
             var transactionList = await TransactionController.GetTransactions();
             // Unsynced transactions are counted the same way. For example, 2 pending transactions
             // shows "Sync (2)" on the error colour.
-            this.SyncBackgroundColor = Math.Max(transactionList.Count, 0) == 0 ? C.Colors.Primary : C.Colors.Error;
+            this.SyncBackgroundColor = Math.Max(transactionList.Count, 0) == 0 ? Constants.Colors.Primary : Constants.Colors.Error;
             this.SyncText = Math.Max(transactionList.Count, 0) == 0 ? "Sync" : $"Sync ({transactionList.Count})";
         }
 

@@ -25,7 +25,7 @@ namespace Mellavio.TM
             };
             Content = new StackLayout
             {
-                Children = { message, new Label { Text = C.AppVersion, HorizontalOptions = LayoutOptions.Center, Margin = new Thickness(8) } }
+                Children = { message, new Label { Text = Constants.AppVersion, HorizontalOptions = LayoutOptions.Center, Margin = new Thickness(8) } }
             };
         }
 

@@ -100,7 +100,7 @@ namespace Mellavio.Phone
                     return;
                 case Button button:
                     string caption = !string.IsNullOrWhiteSpace(button.Text) ? button.Text.Trim() : $"<{(button.ImageSource as FileImageSource)?.File}>";
-                    string colour = button.BackgroundColor == C.Colors.Error ? " (error colour)" : "";
+                    string colour = button.BackgroundColor == Constants.Colors.Error ? " (error colour)" : "";
                     sb.AppendLine($"{indent}[{Number(button)}] button {caption}{colour}{(button.IsEnabled ? "" : " (disabled)")}");
                     return;
                 case Entry entry:

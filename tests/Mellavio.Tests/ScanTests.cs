@@ -15,7 +15,7 @@ namespace Mellavio.Tests
 
         internal static List<T> Stored<T>(string data) where T : new()
         {
-            using var db = new SQLiteConnection(Path.Combine(data, C.DB_FILE_NAME));
+            using var db = new SQLiteConnection(Path.Combine(data, Constants.DB_FILE_NAME));
             return db.Table<T>().ToList();
         }
 

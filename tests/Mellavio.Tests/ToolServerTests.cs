@@ -61,8 +61,8 @@ namespace Mellavio.Tests
             await AuthenticationController.Authenticate("worker+dev", "worker1");
 
             Assert.Equal("worker", AppContext.Current.Account.UserName);
-            Assert.Equal(TargetServer.Development, C.TargetServer);
-            Assert.Equal(server.DevUrl, C.BaseURL);
+            Assert.Equal(TargetServer.Development, Constants.TargetServer);
+            Assert.Equal(server.DevUrl, Constants.BaseURL);
         }
 
         [Fact]

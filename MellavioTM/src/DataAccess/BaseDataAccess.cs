@@ -155,7 +155,7 @@ namespace Mellavio.TM.DataAccess
 				throw new Exception("Account is missing CustomerConfig");
 			}
 
-			var sb = new StringBuilder(C.BaseURL);
+			var sb = new StringBuilder(Constants.BaseURL);
 			// Example for action Job, AddressNumber 100 and ShipTo 5:
 			// ...arguments=-ATMS%23Job&AddressNumber=100&ShipTo=5. %23 is an encoded '#'. The
 			// action itself is not escaped.

@@ -15,7 +15,7 @@ namespace Mellavio.TM.DataAccess
 		public static async Task<Account> Login(AuthRequest model)
 		{
 			// Posted without BuildUrl because no CustomerConfig exists before sign-in.
-			return await PostAnonymous<Account>($"{C.BaseURL}appname=IFSAuth&prgname=HTTP&arguments=-AV3%23AuthenticateUser", model);
+			return await PostAnonymous<Account>($"{Constants.BaseURL}appname=IFSAuth&prgname=HTTP&arguments=-AV3%23AuthenticateUser", model);
 		}
 
         public static async Task<VersionSummary> GetVersionSummary()
@@ -24,7 +24,7 @@ namespace Mellavio.TM.DataAccess
 			// treat as passing.
 			try
 			{
-				var r = await GetWithUrl<List<VersionSummary>>($"{C.BaseURL}appname=IFSAuth&prgname=HTTP&arguments=-AUAuth%23build&app=TMS");
+				var r = await GetWithUrl<List<VersionSummary>>($"{Constants.BaseURL}appname=IFSAuth&prgname=HTTP&arguments=-AUAuth%23build&app=TMS");
 				return r?.FirstOrDefault();
 			}
 			catch(Exception ex)

@@ -14,7 +14,7 @@ namespace Mellavio.TM.DataAccess
 
 			// Built as a full URL, so no CustomerConfig is needed, but Account must be non-null
 			// here.
-			return await GetWithUrl<List<MellavioUser>>($"{C.BaseURL}appname=IFSAuth&prgname=HTTP&arguments=-AV3%23UserInfo&customer_internal_id={account.CustomerInternalId}&app_name=Tool Management");
+			return await GetWithUrl<List<MellavioUser>>($"{Constants.BaseURL}appname=IFSAuth&prgname=HTTP&arguments=-AV3%23UserInfo&customer_internal_id={account.CustomerInternalId}&app_name=Tool Management");
 		
 		}
 	}

@@ -4,7 +4,7 @@ using Xamarin.Forms;
 
 namespace Mellavio.TM
 {
-	public static class C
+	public static class Constants
 	{
 		public static readonly string DB_FILE_NAME = "mellavio.db3";
 		public const bool DEBUG = false;
