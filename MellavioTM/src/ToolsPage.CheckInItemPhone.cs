@@ -20,7 +20,7 @@ namespace Mellavio.TM
                     BackgroundColor = Color.White
                 };
 
-                Grid con = new Grid
+                Grid grid = new Grid
                 {
                     RowSpacing = 5.0,
                     ColumnSpacing = 16.0
@@ -29,60 +29,60 @@ namespace Mellavio.TM
                 // due, maintenance interval, then the button row at index 6.
                 for (int i = 0; i < 7; i++)
                 {
-                    con.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
+                    grid.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
                 }
                 // Two equal star columns (5:5) give each side half the width, so captions and
                 // values line up across entries.
-                con.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(5, GridUnitType.Star) });
-                con.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(5, GridUnitType.Star) });
+                grid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(5, GridUnitType.Star) });
+                grid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(5, GridUnitType.Star) });
 
-                Label label1 = new Label();
-                label1.SetBinding(Label.TextProperty, "ToolId");
-                label1.Style = FindStyle("ListLegend");
-                AddToGrid(con, label1, 0, 0, 2);
+                Label toolIdLabel = new Label();
+                toolIdLabel.SetBinding(Label.TextProperty, "ToolId");
+                toolIdLabel.Style = FindStyle("ListLegend");
+                AddToGrid(grid, toolIdLabel, 0, 0, 2);
 
-                Label label2 = new Label();
-                label2.SetBinding(Label.TextProperty, "Description");
-                label2.Style = FindStyle("ListLabelBlack");
-                AddToGrid(con, label2, 1, 0, 2);
+                Label descriptionLabel = new Label();
+                descriptionLabel.SetBinding(Label.TextProperty, "Description");
+                descriptionLabel.Style = FindStyle("ListLabelBlack");
+                AddToGrid(grid, descriptionLabel, 1, 0, 2);
 
-                Label label3 = new Label { Text = "Location" };
-                label3.Style = FindStyle("ListLabel");
-                AddToGrid(con, label3, 2, 0, 1);
+                Label locationCaption = new Label { Text = "Location" };
+                locationCaption.Style = FindStyle("ListLabel");
+                AddToGrid(grid, locationCaption, 2, 0, 1);
 
-                Label label4 = new Label();
-                label4.SetBinding(Label.TextProperty, "Location");
-                label4.Style = FindStyle("ListLabelBlack");
-                AddToGrid(con, label4, 2, 1, 1);
+                Label locationLabel = new Label();
+                locationLabel.SetBinding(Label.TextProperty, "Location");
+                locationLabel.Style = FindStyle("ListLabelBlack");
+                AddToGrid(grid, locationLabel, 2, 1, 1);
 
-                Label label5 = new Label { Text = "Status" };
-                label5.Style = FindStyle("ListLabel");
-                AddToGrid(con, label5, 3, 0, 1);
+                Label statusCaption = new Label { Text = "Status" };
+                statusCaption.Style = FindStyle("ListLabel");
+                AddToGrid(grid, statusCaption, 3, 0, 1);
 
-                Label label6 = new Label();
-                label6.SetBinding(Label.TextProperty, "PrintedStatus");
-                label6.Style = FindStyle("ListLabelBlack");
-                AddToGrid(con, label6, 3, 1, 1);
+                Label statusLabel = new Label();
+                statusLabel.SetBinding(Label.TextProperty, "PrintedStatus");
+                statusLabel.Style = FindStyle("ListLabelBlack");
+                AddToGrid(grid, statusLabel, 3, 1, 1);
 
-                Label label7 = new Label { Text = "Next Maintenance Due" };
-                label7.Style = FindStyle("ListLabel");
-                AddToGrid(con, label7, 4, 0, 1);
+                Label maintDueCaption = new Label { Text = "Next Maintenance Due" };
+                maintDueCaption.Style = FindStyle("ListLabel");
+                AddToGrid(grid, maintDueCaption, 4, 0, 1);
 
-                Label label8 = new Label();
+                Label maintDueLabel = new Label();
                 // The date format applies only when the bound value is a DateTime; any other type
                 // is shown through its own string conversion.
-                label8.SetBinding(Label.TextProperty, new Binding("PrintedMaintDue", stringFormat: "{0:MM/dd/yyyy}"));
-                label8.Style = FindStyle("ListLabelBlack");
-                AddToGrid(con, label8, 4, 1, 1);
+                maintDueLabel.SetBinding(Label.TextProperty, new Binding("PrintedMaintDue", stringFormat: "{0:MM/dd/yyyy}"));
+                maintDueLabel.Style = FindStyle("ListLabelBlack");
+                AddToGrid(grid, maintDueLabel, 4, 1, 1);
 
-                Label label9 = new Label { Text = "Maintenance Interval" };
-                label9.Style = FindStyle("ListLabel");
-                AddToGrid(con, label9, 5, 0, 1);
+                Label maintIntervalCaption = new Label { Text = "Maintenance Interval" };
+                maintIntervalCaption.Style = FindStyle("ListLabel");
+                AddToGrid(grid, maintIntervalCaption, 5, 0, 1);
 
-                Label label10 = new Label();
-                label10.SetBinding(Label.TextProperty, "PrintedMaintInterval");
-                label10.Style = FindStyle("ListLabelBlack");
-                AddToGrid(con, label10, 5, 1, 1);
+                Label maintIntervalLabel = new Label();
+                maintIntervalLabel.SetBinding(Label.TextProperty, "PrintedMaintInterval");
+                maintIntervalLabel.Style = FindStyle("ListLabelBlack");
+                AddToGrid(grid, maintIntervalLabel, 5, 1, 1);
 
                 Grid buttonGrid = new Grid
                 {
@@ -114,9 +114,9 @@ namespace Mellavio.TM
                 checkoutButton.SetBinding(VisualElement.IsEnabledProperty, "CanCheckInOut");
                 buttonGrid.Children.Add(checkoutButton);
 
-                AddToGrid(con, buttonGrid, 6, 0, 2);
+                AddToGrid(grid, buttonGrid, 6, 0, 2);
 
-                stack.Children.Add(con);
+                stack.Children.Add(grid);
 
                 BoxView boxView = new BoxView
                 {
