@@ -11,7 +11,7 @@ namespace Mellavio.TM
         public string ToolId { get; set; }
 
         [JsonProperty("MILSEC")]
-        public long Millisecconds { get; set; }
+        public long Milliseconds { get; set; }
 
         [JsonProperty("error_message")]
         public string Message { get; set; }

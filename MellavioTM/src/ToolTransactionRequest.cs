@@ -14,7 +14,7 @@ namespace Mellavio.TM
         public ToolAction Action { get; set; }
 
         [JsonProperty("MILSEC")]
-        public int Millisecconds { get; set; }
+        public int Milliseconds { get; set; }
 
         [JsonProperty("TimeUpdated")]
         public int TimeUpdated { get; set; }  // Integer type in military hours and minutes (eg 1530, 945)
@@ -31,7 +31,7 @@ namespace Mellavio.TM
             JsonConvert.PopulateObject(serializedTool, this);
             // Milliseconds since midnight, for example 15:30:00 gives 55800000; it always fits in
             // an int.
-            Millisecconds = Convert.ToInt32(transaction.Date.TimeOfDay.TotalMilliseconds);
+            Milliseconds = Convert.ToInt32(transaction.Date.TimeOfDay.TotalMilliseconds);
 
             // A check-in is sent without job and rent kicker or max values.
             if (transaction.ActionCode == ActionCode.CheckIn)
