@@ -31,8 +31,8 @@ namespace Mellavio.TM
 		{
 			get
 			{
-				// Stored as its int value. With no saved preference this reads as (TargetServer)0.
-				return (TargetServer)Preferences.Get(nameof(TargetServer), 0);
+				// Stored as its int value. With no saved preference this reads as Production.
+				return (TargetServer)Preferences.Get(nameof(TargetServer), (int)TargetServer.Production);
 			}
 			set
 			{

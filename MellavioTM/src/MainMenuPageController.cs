@@ -273,7 +273,7 @@ namespace Mellavio.TM
         private async Task SetupReceive()
         {
             var receiveTools = await ToolController.GetToolList(ToolCategory.ReceiveTools);
-            this.ReceiveText = Math.Max(receiveTools.Count, 0) == 0 ? "Receive Tools" : $"Receive Tools ({receiveTools.Count})";
+            this.ReceiveText = receiveTools.Count == 0 ? "Receive Tools" : $"Receive Tools ({receiveTools.Count})";
         }
 
         private async Task SetupCheckedOut()
@@ -281,22 +281,22 @@ namespace Mellavio.TM
             var checkedOutTools = await ToolController.GetToolList(ToolCategory.CheckedOutLate);
             // Any late check-out turns the button to the error colour. Zero keeps the primary
             // colour and the plain label. For example, 3 late tools shows "Checked Out (3)".
-            this.CheckedOutBackgroundColor = Math.Max(checkedOutTools.Count, 0) == 0 ? Constants.Colors.Primary : Constants.Colors.Error;
-            this.CheckedOutText = Math.Max(checkedOutTools.Count, 0) == 0 ? "Checked Out" : $"Checked Out ({checkedOutTools.Count})";
+            this.CheckedOutBackgroundColor = checkedOutTools.Count == 0 ? Constants.Colors.Primary : Constants.Colors.Error;
+            this.CheckedOutText = checkedOutTools.Count == 0 ? "Checked Out" : $"Checked Out ({checkedOutTools.Count})";
         }
 
         private async Task SetupMaintenance()
         {
             var maintenanceTools = await ToolController.GetToolList(ToolCategory.MaintenancePastDue);
-            this.MaintenanceBackgroundColor = Math.Max(maintenanceTools.Count, 0) == 0 ? Constants.Colors.Primary : Constants.Colors.Error;
-            this.MaintenanceText = Math.Max(maintenanceTools.Count, 0) == 0 ? "Maintenance" : $"Maintenance ({maintenanceTools.Count})";
+            this.MaintenanceBackgroundColor = maintenanceTools.Count == 0 ? Constants.Colors.Primary : Constants.Colors.Error;
+            this.MaintenanceText = maintenanceTools.Count == 0 ? "Maintenance" : $"Maintenance ({maintenanceTools.Count})";
         }
 
         private async Task SetupOutOfService()
         {
             var outOfService = await ToolController.GetToolList(ToolCategory.OutOfService);
-            this.ServiceBackgroundColor = Math.Max(outOfService.Count, 0) == 0 ? Constants.Colors.Primary : Constants.Colors.Error;
-            this.ServiceText = Math.Max(outOfService.Count, 0) == 0 ? "Out of Service" : $"Out of Service ({outOfService.Count})";
+            this.ServiceBackgroundColor = outOfService.Count == 0 ? Constants.Colors.Primary : Constants.Colors.Error;
+            this.ServiceText = outOfService.Count == 0 ? "Out of Service" : $"Out of Service ({outOfService.Count})";
         }
 
         private async Task SetupSync()
@@ -304,8 +304,8 @@ namespace Mellavio.TM
             var transactionList = await TransactionController.GetTransactions();
             // Unsynced transactions are counted the same way. For example, 2 pending transactions
             // shows "Sync (2)" on the error colour.
-            this.SyncBackgroundColor = Math.Max(transactionList.Count, 0) == 0 ? Constants.Colors.Primary : Constants.Colors.Error;
-            this.SyncText = Math.Max(transactionList.Count, 0) == 0 ? "Sync" : $"Sync ({transactionList.Count})";
+            this.SyncBackgroundColor = transactionList.Count == 0 ? Constants.Colors.Primary : Constants.Colors.Error;
+            this.SyncText = transactionList.Count == 0 ? "Sync" : $"Sync ({transactionList.Count})";
         }
 
         public async void OnSyncButton()

@@ -9,11 +9,10 @@ namespace Mellavio.TM
 		public DataTemplate ReceiveToolItem { get; set; }
 
 		/// <summary>
-		/// Every item gets the same template, and the cast throws unless the item is a ToolModel.
+		/// Every item gets the same template.
 		/// </summary>
 		public override DataTemplate SelectTemplate(object item, BindableObject container)
 		{
-			var p = (ToolModel)item;
 			return ReceiveToolItem;
 		}
 	}

@@ -88,7 +88,6 @@ namespace Mellavio.TM
 		public async void RejectTool(ToolModel tool)
 		{
 			AppHud.Show();
-			var currentUser = AppContext.Current.Account.UserName;
 
 			await ToolController.CheckIn(tool, true);
 			await LoadData();

@@ -99,7 +99,7 @@ namespace Mellavio.TM
                 editButton.SetBinding(Button.TextProperty, "EditText");
                 // Handlers are wired to the page, not the item, so they must find the tool through
                 // the sender's binding context.
-                editButton.Clicked += new EventHandler(root.OnEditButton);
+                editButton.Clicked += root.OnEditButton;
                 Grid.SetColumn(editButton, 0);
                 buttonGrid.Children.Add(editButton);
 
@@ -108,7 +108,7 @@ namespace Mellavio.TM
                     Text = "Check Out",
                     HorizontalOptions = LayoutOptions.FillAndExpand
                 };
-                checkoutButton.Clicked += new EventHandler(root.OnCheckOutButton);
+                checkoutButton.Clicked += root.OnCheckOutButton;
                 Grid.SetColumn(checkoutButton, 1);
                 // Check-out stays disabled unless the item reports it can be checked in or out.
                 checkoutButton.SetBinding(VisualElement.IsEnabledProperty, "CanCheckInOut");
@@ -121,7 +121,7 @@ namespace Mellavio.TM
                 BoxView boxView = new BoxView
                 {
                     HeightRequest = 1.0,
-                    BackgroundColor = new Color(0.9019607901573181, 0.9019607901573181, 0.9019607901573181, 1.0)
+                    BackgroundColor = Color.FromRgb(230, 230, 230)
                 };
                 stack.Children.Add(boxView);
 

@@ -83,7 +83,7 @@ namespace Mellavio.TM
 			stack.Children.Add(filterEntry);
 
 			var separator = new BoxView();
-			separator.StyleClass = new List<string>(1) { "compactFormSeparator" };
+			separator.StyleClass = new List<string> { "compactFormSeparator" };
 			separator.HorizontalOptions = LayoutOptions.FillAndExpand;
 			stack.Children.Add(separator);
 

@@ -88,7 +88,7 @@ namespace Mellavio.TM {
 					grid,
 					new BoxView {
 						HeightRequest = 1.0,
-						BackgroundColor = new Color(0.9019607901573181, 0.9019607901573181, 0.9019607901573181, 1.0)
+						BackgroundColor = Color.FromRgb(230, 230, 230)
 					}
 				}
 			};

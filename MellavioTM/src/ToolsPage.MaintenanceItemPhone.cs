@@ -5,7 +5,6 @@ using Xamarin.Forms.Xaml;
 
 namespace Mellavio.TM
 {
-	[XamlFilePath("ContentPages/ToolsPage/ToolsPage.xaml")]
 	public partial class ToolsPage : ContentPage
 	{
 		private sealed partial class MaintenanceItemPhoneTemplate
