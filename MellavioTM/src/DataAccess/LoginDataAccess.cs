@@ -24,8 +24,8 @@ namespace Mellavio.TM.DataAccess
 			// treat as passing.
 			try
 			{
-				var r = await GetWithUrl<List<VersionSummary>>($"{Constants.BaseURL}appname=IFSAuth&prgname=HTTP&arguments=-AUAuth%23build&app=TMS");
-				return r?.FirstOrDefault();
+				var summaries = await GetWithUrl<List<VersionSummary>>($"{Constants.BaseURL}appname=IFSAuth&prgname=HTTP&arguments=-AUAuth%23build&app=TMS");
+				return summaries?.FirstOrDefault();
 			}
 			catch(Exception ex)
             {

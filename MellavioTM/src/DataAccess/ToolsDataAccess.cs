@@ -20,11 +20,11 @@ namespace Mellavio.TM.DataAccess
 		/// </summary>
 		public static async Task<ToolModel> Get(string toolID)
 		{
-			var d = new Dictionary<string, object>() {
+			var query = new Dictionary<string, object>() {
 				{ "ToolID", toolID }
 			};
 
-			var tools = await Get<List<ToolModel>>(ACTION, d);
+			var tools = await Get<List<ToolModel>>(ACTION, query);
 			if(tools?.Count > 0)
 			{
 				return tools[0];
@@ -39,12 +39,12 @@ namespace Mellavio.TM.DataAccess
 		/// </summary>
 		public static async Task<List<ToolModel>> GetList(string outTo, string status)
 		{
-			var d = new Dictionary<string, object>() {
+			var query = new Dictionary<string, object>() {
 				{ "Out_To", outTo },
 				{ "Status", status }
 			};
 
-			return await Get<List<ToolModel>>(ACTION, d);
+			return await Get<List<ToolModel>>(ACTION, query);
 		}
 
 		public static async Task<BatchTransactionsResponse> BatchTransactions(List<ToolTransactionRequest> transactions)
